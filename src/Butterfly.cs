@@ -115,4 +115,9 @@ public partial class Butterfly : MonoBehaviour
 
 		return isNear;
 	}
+
+	void Vector2To3( Vector2 v, out Vector3 result )
+	{
+		result = new Vector3( v.x, this.transform.position.y, v.y );
+	}
 }

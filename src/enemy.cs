@@ -419,5 +419,10 @@ public partial class enemy : MonoBehaviour
 	void DrawHelperLines() // Gizmos
 	{
 	}
+	
+	void Vector2To3( Vector2 v, out Vector3 result )
+	{
+		result = new Vector3( v.x, this.transform.position.y, v.y );
+	}
 
 }
