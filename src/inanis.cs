@@ -137,10 +137,6 @@ public class inanis : MonoBehaviour {
 		}
 		//update final	
 		UpdateMiTile();
-
-		// This flag only lives for one frame: it is set while a bridge drop runs and read by
-		// SalirDejando in that same frame, so the collider of a sunk crate stays off.
-		m_bridgebool = false;
 	}//fUP Update
 
 	//Estados
@@ -422,6 +418,8 @@ public class inanis : MonoBehaviour {
 		if(m_bridgebool == false){
 			m_objetoCargado.collider.enabled = true;
 		}
+		// The flag lives until the drop state is left, so the collider of a sunk crate stays off.
+		m_bridgebool = false;
 
 		m_llendoADejar = false;		
 
