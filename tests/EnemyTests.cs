@@ -34,7 +34,8 @@ public class EnemyTests
 		Assert.InRange((Game.Pos("Enemigo1") - Game.Pos("Inanis")).magnitude, 0.9f, 1.1f);
 
 		Game.Click(5.5f, 1.5f, 0);
-		for (int i = 0; i < 100 && !Colour("Enemigo1").Equals(Color.gray); i++) Game.Run("frames 1");
+		// it looks again once its attack and rest are over: at most 2 s
+		for (int i = 0; i < 110 && !Colour("Enemigo1").Equals(Color.gray); i++) Game.Run("frames 1");
 		Assert.Equal(Color.gray, Colour("Enemigo1"));
 		Assert.True((Game.Pos("Enemigo1") - Game.Pos("Inanis")).magnitude >= 3);
 		Game.Run("frames 30");

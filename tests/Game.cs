@@ -10,6 +10,7 @@ static class Game
 {
 	public static void Start(int level)
 	{
+		Time.time = 0;
 		Time.timeScale = 1;
 		Input.held = false;
 		Application.quit = false;
