@@ -57,16 +57,16 @@ namespace UnityEngine
 
 	public struct Quaternion
 	{
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		internal static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
 		/// <summary>Turns z by eulers.z, then x by eulers.x, then y by eulers.y, in degrees.</summary>
 		internal static Quaternion Euler(Vector3 eulers)
 		{
-			return Axis(0, 1, 0, eulers.y) * Axis(1, 0, 0, eulers.x) * Axis(0, 0, 1, eulers.z);
+			return Product(Axis(0, 1, 0, eulers.y), Product(Axis(1, 0, 0, eulers.x), Axis(0, 0, 1, eulers.z)));
 		}
 
 		static Quaternion Axis(float ax, float ay, float az, float degrees)
@@ -102,7 +102,8 @@ namespace UnityEngine
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
-		public static Quaternion operator *(Quaternion a, Quaternion b)
+		/// <summary>The rotation b, then a.</summary>
+		internal static Quaternion Product(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
 				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -133,9 +134,9 @@ namespace UnityEngine
 
 	public struct Color
 	{
-		public float r, g, b, a;
+		internal float r, g, b, a;
 
-		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		internal Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }

@@ -90,7 +90,7 @@ namespace UnityEngine
 
 		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
 
-		public void Rotate(Vector3 eulers, Space relativeTo) { rotation = Quaternion.Euler(eulers) * rotation; }
+		public void Rotate(Vector3 eulers, Space relativeTo) { rotation = Quaternion.Product(Quaternion.Euler(eulers), rotation); }
 	}
 
 	/// <summary>A box centred on its transform, sized by its scale.</summary>
