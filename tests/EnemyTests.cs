@@ -14,13 +14,18 @@ public class EnemyTests
 	{
 		Game.Start(2);
 		var seen = new List<Color>();
+		var since = new List<int>();
 		int lifeAfterFirstAttack = 0;
 		for (int i = 0; i < 400 && seen.Count < 7; i++)
 		{
 			if (i == 20) Game.Click(8.5f, 3.5f, 0);
 			Game.Run("frames 1");
 			Color c = Colour("Enemigo1");
-			if (seen.Count == 0 || !seen[seen.Count - 1].Equals(c)) seen.Add(c);
+			if (seen.Count == 0 || !seen[seen.Count - 1].Equals(c))
+			{
+				seen.Add(c);
+				since.Add(i);
+			}
 			if (c.Equals(Color.yellow))
 			{
 				Vector3 toHero = Game.Pos("Inanis") - Game.Pos("Enemigo1");
@@ -31,6 +36,8 @@ public class EnemyTests
 		}
 		Assert.Equal(new[] { Color.gray, Color.black, Color.blue, Color.yellow, Color.magenta, Color.white, Color.yellow }, seen);
 		Assert.Equal(5, lifeAfterFirstAttack);
+		// prepares 0.5 s, attacks after 0.5 s more, rests 1 s, each left on the first frame past it
+		Assert.Equal(new[] { 26, 26, 51 }, new[] { since[4] - since[3], since[5] - since[4], since[6] - since[5] });
 		Assert.InRange((Game.Pos("Enemigo1") - Game.Pos("Inanis")).magnitude, 0.9f, 1.1f);
 
 		Game.Click(5.5f, 1.5f, 0);
