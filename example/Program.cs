@@ -218,9 +218,9 @@ public static class Program
 		Console.WriteLine("level {0} time {1:0.00} timeScale {2}", Application.loadedLevel, Time.time, Time.timeScale);
 		foreach (GameObject g in GameObject.scene)
 		{
-			if (!g.active) continue;
 			Vector3 p = g.transform.position;
 			string line = string.Format("{0} ({1:0.00}, {2:0.00}, {3:0.00})", g.name, p.x, p.y, p.z);
+			if (!g.active) line += " hidden";
 			if (g.tag != "Untagged") line += " tag " + g.tag;
 			if (g.collider != null && !g.collider.enabled) line += " collider off";
 			Renderer renderer = g.GetComponent<Renderer>();
