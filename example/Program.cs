@@ -16,7 +16,7 @@ public static class Program
 		{ Color.magenta, "magenta" }, { Color.white, "white" }, { Color.red, "red" },
 	};
 
-	static Program() { CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
+	static Program() { CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture; }
 
 	public static void Main()
 	{
@@ -69,7 +69,7 @@ public static class Program
 	}
 
 	/// <summary>Starts, updates and draws the scene once, then lets time move on.</summary>
-	public static void Frame()
+	static void Frame()
 	{
 		Time.deltaTime = 0.02f * Time.timeScale;
 		foreach (GameObject g in GameObject.scene.ToArray())
