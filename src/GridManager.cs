@@ -124,8 +124,8 @@ public class GridManager : MonoBehaviour
 			uint newCol = 0;
 			PosToTile( x, z, out newRow, out newCol );
 			
-			// Moves the object only when both row and column change.
-			if( newRow != row && newCol != col )
+			// Moves the object when its row or its column changes.
+			if( newRow != row || newCol != col )
 			{
 				RemoveObject (myObject);
 				AddObject( myObject, x, z );
@@ -389,6 +389,18 @@ public class GridManager : MonoBehaviour
 				isFind = true;
 			}
 		} 
+		
+		// An object that has left the tile it was placed on is looked for over the whole grid. The
+		// manager itself fills the cells that hold nothing, so it is never looked for.
+		for (uint i = 0; !isFind && item != gameObject && i < m_grid.Length; ++i) 
+		{
+			if (m_grid[i].m_object == item) 
+			{
+				row = i / nColumns;
+				col = i % nColumns;
+				isFind = true;
+			}
+		}
 		
 		return isFind;
 	}

@@ -38,6 +38,11 @@ public class GridTests
 		Assert.False(grid.IsValidForMove(9.5f, 2.5f));   // taken by the crate
 		Assert.True(grid.ObjectOnTile(3, 9, out GameObject onTile));
 		Assert.Same(crate, onTile);
+		crate.transform.position = new Vector3(10.5f, 0.35f, 2.5f);   // one tile along x
+		Game.Run("frames 1");
+		Assert.True(grid.IsValidForMove(9.5f, 2.5f));
+		Assert.True(grid.ObjectOnTile(3, 10, out onTile));
+		Assert.Same(crate, onTile);
 
 		grid.RemoveObject(12.5f, 4.5f);                   // frees even an invalid cell
 		Assert.True(grid.IsValidForMove(12.5f, 4.5f));
