@@ -31,16 +31,11 @@ public class myCamera : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		float res;
-		// The camera only follows while the target's x lies strictly between the left and right
-		// limits. It moves by the target's change since last frame, so leaving the range freezes
-		// the camera.
-		if(m_limLeft < targetObject.position.x){
-			if(targetObject.position.x < m_limRight){
-				res = (targetObject.position.x - m_posBefore.x) ;
+		// The camera moves by the change since last frame of the target's x held between the left
+		// and right limits, so it waits at a limit and keeps its offset when the target comes back.
+		res = Mathf.Clamp(targetObject.position.x, m_limLeft, m_limRight) - Mathf.Clamp(m_posBefore.x, m_limLeft, m_limRight);
 			
-				camera.transform.position += new Vector3 (res,0,0);
-			}//fIF2
-		}//fIF1TamañoCamara
+		camera.transform.position += new Vector3 (res,0,0);
 		m_posBefore = targetObject.position;
 	}//fUpdate
 	//Cambiar la cámara a estado lock

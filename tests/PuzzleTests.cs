@@ -177,6 +177,8 @@ public class PuzzleTests
 		Game.Click(2.5f, 2.5f, 200);
 		Assert.InRange(Game.Pos("Inanis").x, 2.4f, 2.6f);
 		Assert.InRange(Game.Pos("MainCamera").x, 4.4f, 4.5f);
+		Game.Click(6.5f, 2.5f, 200);
+		Assert.Equal(Game.Pos("Inanis").x, Game.Pos("MainCamera").x, 3);
 	}
 
 	[Fact]

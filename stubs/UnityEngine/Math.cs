@@ -130,6 +130,7 @@ namespace UnityEngine
 	{
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Clamp(float value, float min, float max) { return Math.Clamp(value, min, max); }
 	}
 
 	public struct Color
