@@ -68,10 +68,14 @@ public static class Program
 		}
 	}
 
-	/// <summary>Starts, updates and draws the scene once, then lets time move on.</summary>
+	/// <summary>Wakes and starts what is new, updates and draws the scene once, then lets time move on.</summary>
 	static void Frame()
 	{
 		Time.deltaTime = 0.02f * Time.timeScale;
+		foreach (GameObject g in GameObject.scene.ToArray())
+		{
+			if (g.active && !s_started.Contains(g)) g.SendMessage("Awake");
+		}
 		foreach (GameObject g in GameObject.scene.ToArray())
 		{
 			if (g.active && s_started.Add(g)) g.SendMessage("Start");

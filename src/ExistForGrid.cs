@@ -9,7 +9,7 @@ public class ExistForGrid : MonoBehaviour
 	bool isCalled;
 
 	/// <summary>
-	/// Registration waits for the first Update so the GridManager has built its array in Start.
+	/// Registration waits for the first Update so the GridManager has built its array in Awake.
 	/// </summary>
 	void Update ()
 	{

@@ -22,7 +22,7 @@ public class GridManager : MonoBehaviour
 	uint[] m_borderline;
 	uint m_currentBorder;
 	
-	void Start () 
+	void Awake () 
 	{
 		InitGrid ();
 		InitBorderLines ();

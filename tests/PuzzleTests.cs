@@ -117,6 +117,13 @@ public class PuzzleTests
 	public void DoorRisesOnceThenOpensWhileInanisIsOnTheSwitch()
 	{
 		Game.Start(1);
+		GameObject grid = Game.Get("Grid");
+		GameObject.scene.Remove(grid);
+		GameObject.scene.Add(grid);                            // the switch starts before the grid
+		Game.Run("frames 1");
+		Assert.False(Game.Grid.IsValidForMove(18.5f, 2.5f));
+
+		Game.Start(1);
 		float highest = 0;
 		for (int i = 0; i < 200; i++)
 		{
