@@ -201,7 +201,7 @@ public partial class enemy : MonoBehaviour
 		bool arrived = Moviendome( Inanis.transform.position, EEnemyState.ePreparandoAtaque, stopDistanceAttack );
 		if( arrived ) {
 			waitTime = WaitAMoment( retardoAtaque );
-		} else if ( HeroFound() == false ) {
+		} else if ( HeroFoundInAttack() == false ) {
 			ChangeState( EEnemyState.eIdle );
 			waitTime = WaitAMoment( idleTime );
 		}
