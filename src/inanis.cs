@@ -145,6 +145,10 @@ public class inanis : MonoBehaviour {
 		if(Input.GetMouseButton(0)){
 			m_mousePressed = true;			
 			LanzaRayo(); 			
+			//nada bajo el puntero
+			if(m_hit.collider == null){
+				return;
+			}
 			//cargativo y square
 			if(m_cargandoObjeto == true && m_hit.collider.gameObject == m_objetoCargado){
 				CambiarEstado(Estados.eDejando);
@@ -189,7 +193,7 @@ public class inanis : MonoBehaviour {
 			}//fIF Click - 1vez
 
 			//Actualiza destino
-			if(Input.GetMouseButton(0)){
+			if(Input.GetMouseButton(0) && m_hit.collider != null){
 				m_mousePressed = true;
 
 				//pillar destino				
@@ -536,8 +540,7 @@ public class inanis : MonoBehaviour {
 	void LanzaRayo(){
 		//Raycast
 		m_ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-		// The hit result is not checked, so m_hit keeps its earlier value when nothing lies within
-		// 100 units.
+		// When nothing lies within 100 units, m_hit is empty: its collider is null, its point zero.
 		Physics.Raycast(m_ray,out m_hit,100.0f);
 		//fin Raycast
 	}//fLanzaRayo
