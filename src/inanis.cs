@@ -326,9 +326,12 @@ public class inanis : MonoBehaviour {
 				&& m_Malla.AreAdjacent(m_hit.point.x,m_hit.point.z,transform.position.x,transform.position.z) == true)){
 
 				Vector3 res = m_hit.point;
+				uint x=0;
+				uint z=0;
+				m_Malla.PosToTile(res.x,res.z,out x, out z);
 				
 				//que no sea uno a si mismo
-				if(res.x != m_tile_x || m_hit.point.z != m_tile_z){
+				if(x != m_tile_x || z != m_tile_z){
 					m_llendoADejar = true;
 					m_destino = m_hit.point;
 
