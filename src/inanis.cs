@@ -44,7 +44,7 @@ public class inanis : MonoBehaviour {
 	Vector3 m_destino;
 
 	//contador para dejarlo andando	
-	float m_contadorAux = 0.0f;	
+	float m_tiempoMoviendo = 0.0f;	
 	public float m_tiempoDejarAndando = 0.2f;
 
 	//tile
@@ -89,7 +89,7 @@ public class inanis : MonoBehaviour {
 		m_hit = new RaycastHit();
 		m_destino = Vector3.zero;
 
-		m_contadorAux = 0.0f;
+		m_tiempoMoviendo = 0.0f;
 		m_llendoADejar = false;
 
 		m_Malla = (GridManager)m_mallaLogica.GetComponent(typeof(GridManager));
@@ -97,7 +97,7 @@ public class inanis : MonoBehaviour {
 		m_sueloOK = GameObject.Find("MSueloOK");
 		m_sueloBAD = GameObject.Find("MSueloBAD");
 
-		m_sueloPOS = GameObject.Find("MSueloBAD").transform.position;
+		m_sueloPOS = m_sueloBAD.transform.position;
 
 		m_bridgebool = false;
 		m_bridge1bool = false;
@@ -108,8 +108,7 @@ public class inanis : MonoBehaviour {
 		m_newSueloY = -0.475f;
 
 		m_velocidad = m_velocidadMaxima;
-		Vector3 e = new Vector3(20,0,0);
-		transform.Rotate(e, Space.World);
+		transform.Rotate(new Vector3(20,0,0), Space.World);
 	}//fUP Start
 
 	void Update () {
@@ -149,16 +148,16 @@ public class inanis : MonoBehaviour {
 			if(m_hit.collider == null){
 				return;
 			}
-			//cargativo y square
+			//cargando y el cubo cargado
 			if(m_cargandoObjeto == true && m_hit.collider.gameObject == m_objetoCargado){
 				CambiarEstado(Estados.eDejando);
-			}//cargativo y enemigo
+			}//enemigo
 			else if(m_hit.collider.gameObject.tag == "Enemigo"){				
 				CambiarEstado(Estados.eAtacando);
-			}//square bueno y no cargativo
+			}//cubo y no cargando
 			else if(m_hit.collider.gameObject.tag == "cubo" && m_cargandoObjeto == false){
 				CambiarEstado(Estados.eCogiendo);
-			}//es un suelo ocupable no cargativo
+			}//es un suelo ocupable
 			else{
 				CambiarEstado(Estados.eMoviendo);
 			}
@@ -176,18 +175,18 @@ public class inanis : MonoBehaviour {
 
 	//en este estado el anis se mueve a la cordenada del mouse del input o al maximo de su velocidad posible
 	void UpdateMoviendo(){
-		m_contadorAux += Time.deltaTime;
-		bool aux = m_contadorAux < m_tiempoDejarAndando;
+		m_tiempoMoviendo += Time.deltaTime;
+		bool pulsacionCorta = m_tiempoMoviendo < m_tiempoDejarAndando;
 		if(m_mousePressed){
 			LanzaRayo();
 			
 			//Mueve una estocada
-			if(Input.GetMouseButtonUp(0) && aux == true){
+			if(Input.GetMouseButtonUp(0) && pulsacionCorta == true){
 				m_mousePressed = false;
 			}//fIF Click - 1vez
 				
 			//Da un paso
-			if(Input.GetMouseButtonUp(0) && aux == false){
+			if(Input.GetMouseButtonUp(0) && pulsacionCorta == false){
 				m_mousePressed = false;
 				m_destino = transform.position; //No se mueve
 			}//fIF Click - 1vez
@@ -200,16 +199,16 @@ public class inanis : MonoBehaviour {
 				m_destino = new Vector3(m_hit.point.x,m_destino.y,m_hit.point.z);
 			
 				//cambiar velocidad	
-				float distanciaAux;
-				distanciaAux = m_hit.point.x - transform.position.x;
-				distanciaAux = distanciaAux*distanciaAux; //lo elevo al cuadrado
+				float distanciaX;
+				distanciaX = m_hit.point.x - transform.position.x;
+				distanciaX = distanciaX*distanciaX; //lo elevo al cuadrado
 
-				float distanciaAux2;
-				distanciaAux2 = m_hit.point.z - transform.position.z;
-				distanciaAux2 = distanciaAux2*distanciaAux2; //lo elevo al cuadrado
+				float distanciaZ;
+				distanciaZ = m_hit.point.z - transform.position.z;
+				distanciaZ = distanciaZ*distanciaZ; //lo elevo al cuadrado
 
 				//Velocidad = modulo*factor + minima
-				m_velocidad =   Mathf.Abs(Mathf.Sqrt(distanciaAux + distanciaAux2)) * m_velocidadFactor + m_velocidadMinima;
+				m_velocidad =   Mathf.Abs(Mathf.Sqrt(distanciaX + distanciaZ)) * m_velocidadFactor + m_velocidadMinima;
 
 				//velocidad maxima
 				if(m_velocidad > m_velocidadMaxima){
@@ -239,11 +238,11 @@ public class inanis : MonoBehaviour {
 		//destino		
 		m_destino = new Vector3(m_hit.point.x, transform.position.y, m_hit.point.z);
 		//contador
-		m_contadorAux = 0.0f;
+		m_tiempoMoviendo = 0.0f;
 	}//fEntrarMoviendo
 
 	void UpdateCogiendo(){
-		//Hace como si tendiera la mano hasta llegar a coger el queso y llevarlo a su cuerpo a una cordenada
+		//Hace como si tendiera la mano hasta llegar a coger el cubo y llevarlo a su cuerpo a una cordenada
 		if(Input.GetMouseButton(0) == false){
 			m_mousePressed = true;
 			ActualizarMovimiento(); //Se desplaza hasta la posicion donde ha clickado
@@ -325,10 +324,9 @@ public class inanis : MonoBehaviour {
 				|| (m_Malla.IsValidForObjects(m_hit.point.x,m_hit.point.z) == true && m_dejarEnAdyacentes == true 
 				&& m_Malla.AreAdjacent(m_hit.point.x,m_hit.point.z,transform.position.x,transform.position.z) == true)){
 
-				Vector3 res = m_hit.point;
 				uint x=0;
 				uint z=0;
-				m_Malla.PosToTile(res.x,res.z,out x, out z);
+				m_Malla.PosToTile(m_hit.point.x,m_hit.point.z,out x, out z);
 				
 				//que no sea uno a si mismo
 				if(x != m_tile_x || z != m_tile_z){
@@ -342,13 +340,13 @@ public class inanis : MonoBehaviour {
 		}//uporinputfin
 		else if(m_llendoADejar){
 			//Se mueve hasta la posicion
-			bool mueve = !ActualizarMovimiento();
+			bool detenido = !ActualizarMovimiento();
 			uint x=0;
 			uint z=0;
 
 			m_Malla.PosToTile(m_destino.x,m_destino.z,out x, out z);
 			
-			//verifica que el queso se puede dejar en el tile destino			
+			//verifica que el cubo se puede dejar en el tile destino			
 			if(m_Malla.AreAdjacent(m_tile_x, m_tile_z, x, z) == true && m_Malla.IsValidForObjects(x,z) == true){
 				//donde deja el objeto
 				m_llendoADejar = false;	
@@ -406,17 +404,17 @@ public class inanis : MonoBehaviour {
 					(m_tile_x == x && m_tile_z == z)){
 						CambiarEstado(Estados.eParado);
 			}//el tile al que llega no es válido
-			else if(mueve == true){
+			else if(detenido == true){
 				CambiarEstado(Estados.eParado);
 				m_sueloOK.transform.position = m_sueloPOS;
 				m_sueloBAD.transform.position = m_sueloPOS;
 			}			
-		}//fUpsilonsson
+		}//fLlendoADejar
 		else{
 			CambiarEstado(Estados.eParado);
 			m_sueloOK.transform.position = m_sueloPOS;
 			m_sueloBAD.transform.position = m_sueloPOS;
-		}//fIfUpsilon.finelse
+		}//fElse
 	}//fUpdateDejando
 
 	void SalirDejando(){
@@ -454,12 +452,12 @@ public class inanis : MonoBehaviour {
 			float z = Mathf.Abs(m_destino.z - m_enemigo.transform.position.z);
 			float res1 = Mathf.Abs(m_destino.x - transform.position.x);
 		    float res2 = Mathf.Abs(m_destino.z - transform.position.z);
-			float y = 0.2f;
-			float y2 = 0.5f;
+			float margenEnemigo = 0.2f;
+			float margenLlegada = 0.5f;
 
-			if(x < y && z < y){//Si el Destino esta cerca del Enemigo
+			if(x < margenEnemigo && z < margenEnemigo){//Si el Destino esta cerca del Enemigo
 				m_destino = m_enemigo.transform.position;
-			}else if(res1 < y2 && res2 < y2){
+			}else if(res1 < margenLlegada && res2 < margenLlegada){
 				EntrarParado(); //Para él
 				m_enemigo.SendMessage("AtaqueRecibido");
 				
@@ -593,13 +591,12 @@ public class inanis : MonoBehaviour {
 			transform.LookAt (m_destino); //mirar al destino
 			// LookAt removes the 20-degree tilt set in Start, so it has to be added again after
 			// every turn.
-			Vector3 axis = new Vector3 (20.0f, 0.0f, 0.0f);
-			transform.Rotate (axis, Space.World);
+			transform.Rotate (new Vector3 (20.0f, 0.0f, 0.0f), Space.World);
 
 			if(m_cargandoObjeto){
 				// The carried crate moves by the same step as the player, so it stays at the
 				// offset set at pickup.
-				m_objetoCargado.transform.position = m_objetoCargado.transform.position + new Vector3(newPosX, 0.0f, newPosZ); //el cargativo se mueve a mi posición				
+				m_objetoCargado.transform.position = m_objetoCargado.transform.position + new Vector3(newPosX, 0.0f, newPosZ); //el cubo cargado se mueve a mi posición				
 			}//Si cargando actualiza pos obj cargado hacia mi
 
 		}//Movimiento si IsValid
@@ -622,7 +619,7 @@ public class inanis : MonoBehaviour {
 		if(m_vidaActual <= 0){
 			CambiarEstado(Estados.eMuriendo);
 		}
-	}//fUpdateTakenDamage
+	}//fUpdateMeAtacan
 
 	public int VidaActual(){
 		return m_vidaActual;
