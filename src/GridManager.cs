@@ -52,18 +52,18 @@ public class GridManager : MonoBehaviour
 	
 	public void TileToPos(uint row, uint col, out float x, out float z)
 	{
-		x = (float)col + 0.5f;
+		x = col + 0.5f;
 		// Returns the tile centre. Example: row 1, col 19 gives x 19.5, z 4.5.
-		z = (float)(nRows - row) - 0.5f;
+		z = (nRows - row) - 0.5f;
 	}
 	
 	public void PosToPos(float inX, float inZ, 
-	                     out float outX, out float ouZ)
+	                     out float outX, out float outZ)
 	{
 		uint row = 0;
 		uint col = 0;
 		PosToTile (inX, inZ, out row, out col);
-		TileToPos (row, col, out outX, out ouZ);
+		TileToPos (row, col, out outX, out outZ);
 	}
 	
 	//Modificacion de la grid
@@ -234,7 +234,7 @@ public class GridManager : MonoBehaviour
 	
 	public bool ObjectOnTile(uint row, uint col, out GameObject myObject)
 	{
-		bool isOcuppied = false;
+		bool isOccupied = false;
 		
 		Cell detectCell = GetCell (row, col);
 		// A cell is occupied when its object's name differs from the manager's, because free cells
@@ -242,14 +242,14 @@ public class GridManager : MonoBehaviour
 		if (detectCell.m_object.name != gameObject.name) 
 		{
 			myObject = detectCell.m_object;
-			isOcuppied = true;
+			isOccupied = true;
 		}
 		else 
 		{
 			myObject = gameObject;
 		}
 		
-		return isOcuppied;
+		return isOccupied;
 	}
 	
 	//Privados
@@ -268,14 +268,14 @@ public class GridManager : MonoBehaviour
 			}
 		}
 		
-		//Filas de Invalidos
+		//Columnas de Invalidos
 		for (uint i = 0; i < nRows; ++i) 
 		{
 			SetCell(i, 0, gameObject, cellState.invalid);
 			SetCell(i, nColumns-1, gameObject, cellState.invalid);
 		}
 		
-		//Columnas de Invalidos
+		//Fila de Invalidos
 		for (uint i = 0; i < nColumns; ++i) 
 		{
 			SetCell(0, i, gameObject, cellState.invalid);
@@ -372,7 +372,7 @@ public class GridManager : MonoBehaviour
 	
 	private bool FindObject(GameObject item, out uint row, out uint col)
 	{
-		bool isFind = false;
+		bool isFound = false;
 		
 		Vector3 myPos = item.transform.position;
 		row = 0;
@@ -386,22 +386,22 @@ public class GridManager : MonoBehaviour
 			// Matches by name, so objects sharing a name count as found.
 			if( GetCell(row, col).m_object.name == item.name )
 			{
-				isFind = true;
+				isFound = true;
 			}
 		} 
 		
 		// An object that has left the tile it was placed on is looked for over the whole grid. The
 		// manager itself fills the cells that hold nothing, so it is never looked for.
-		for (uint i = 0; !isFind && item != gameObject && i < m_grid.Length; ++i) 
+		for (uint i = 0; !isFound && item != gameObject && i < m_grid.Length; ++i) 
 		{
 			if (m_grid[i].m_object == item) 
 			{
 				row = i / nColumns;
 				col = i % nColumns;
-				isFind = true;
+				isFound = true;
 			}
 		}
 		
-		return isFind;
+		return isFound;
 	}
 }
