@@ -110,8 +110,8 @@ public class AutoSwitch : MonoBehaviour
 		m_grid.PosToTile(transform.position.x, transform.position.z,
 		                                           out row, out col);
 		
-		GameObject detecGameObject;
-		return m_grid.ObjectOnTile( row, col, out detecGameObject );
+		GameObject detectedObject;
+		return m_grid.ObjectOnTile( row, col, out detectedObject );
 	}
 
 	bool IsInanisHere()
@@ -122,10 +122,10 @@ public class AutoSwitch : MonoBehaviour
 		float doorX = transform.position.x;
 		float doorZ = transform.position.z;
 		
-		float sumX = Mathf.Abs (inanisX - doorX);
-		float sumZ = Mathf.Abs (inanisZ - doorZ);
+		float differenceX = Mathf.Abs (inanisX - doorX);
+		float differenceZ = Mathf.Abs (inanisZ - doorZ);
 		
-		return sumX < 0.5 && sumZ < 0.5;
+		return differenceX < 0.5 && differenceZ < 0.5;
 	}
 
 	void UpdatingGrid( bool opened )
@@ -180,11 +180,11 @@ public class AutoSwitch : MonoBehaviour
 		doorObject.transform.position += new Vector3(0, newVelocity.y, 0);
 	}
 
-	bool HasArrived( float myY )
+	bool HasArrived( float targetY )
 	{
 		// Arrival uses a 0.2 margin because the proportional step never reaches the target
 		// exactly.
-		float my_Y = Mathf.Abs(doorObject.transform.position.y - myY);
-		return my_Y < m_margin;
+		float distanceY = Mathf.Abs(doorObject.transform.position.y - targetY);
+		return distanceY < m_margin;
 	}
 }
