@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Butterfly : MonoBehaviour 
+public class Butterfly : MonoBehaviour 
 {
 	public Vector2[] positions;
 	public GameObject Inanis;
@@ -106,9 +106,9 @@ public partial class Butterfly : MonoBehaviour
 		bool isNear = false;
 
 		Vector3 myPos = this.transform.position;
-		float margin_X = Mathf.Abs (nearPos.x - myPos.x);
-		float margin_Z = Mathf.Abs (nearPos.z - myPos.z);
-		if (margin_X < margin && margin_Z < margin) 
+		float differenceX = Mathf.Abs (nearPos.x - myPos.x);
+		float differenceZ = Mathf.Abs (nearPos.z - myPos.z);
+		if (differenceX < margin && differenceZ < margin) 
 		{
 			isNear = true;
 		}
