@@ -4,7 +4,7 @@ using UnityEngine;
 // ATENCION: los vectores necesitan se usados en el mismo eje para que todo vaya bien, si falla la busqueda del
 // heroe, compara los cambios en los ejes de los vectores
 
-public partial class enemy : MonoBehaviour
+public class enemy : MonoBehaviour
 {
 	private enum EEnemyType
 	{
@@ -32,7 +32,7 @@ public partial class enemy : MonoBehaviour
 	float waitTime;
 	float heroDistance;
 	int currentPosition;
-	float timeSinceAttack;
+	float nextHitTime;
 #endregion 
 	
 	public int MiVida               = 1;
@@ -124,10 +124,10 @@ public partial class enemy : MonoBehaviour
 		// HeroFound only searches in idle or patrol, so an active chase or attack is not reset by
 		// this.
 		if( HeroFound() ) {
-			        ChangeState( EEnemyState.ePersiguiendo );
+			ChangeState( EEnemyState.ePersiguiendo );
 		}
 		
-		           switch( currentState )
+		switch( currentState )
 		{
 			case EEnemyState.eIdle:
 				UpdateIdle();
@@ -214,7 +214,7 @@ public partial class enemy : MonoBehaviour
 		if( HeroFoundInAttack() ) {
 			Vector3 directionToHero = Inanis.transform.position - this.transform.position;
 			directionToHero.y = 0;
-			LookAtInanis( directionToHero );
+			LookTowards( directionToHero );
 			if( Time.time > waitTime ) {
 				ChangeState( EEnemyState.eAtacando );
 				waitTime = WaitAMoment( 0.5f );
@@ -230,7 +230,7 @@ public partial class enemy : MonoBehaviour
 		enemigoRenderer.material.color = Color.magenta;
 		Vector3 directionToHero = Inanis.transform.position - this.transform.position;
 		directionToHero.y = 0;
-		LookAtInanis( directionToHero );
+		LookTowards( directionToHero );
 		if ( Time.time > waitTime ) { // Ataque es instantaneo
 			// The hero object must handle UpdateMeAtacan, since SendMessage requires a receiver by
 			// default.
@@ -263,9 +263,9 @@ public partial class enemy : MonoBehaviour
 	{
 		// Hits landing within timeToNextAttack of the last counted one are ignored, so one swing
 		// costs at most one life.
-		if( Time.time > timeSinceAttack ) {
+		if( Time.time > nextHitTime ) {
 			MiVida--;
-			timeSinceAttack = WaitAMoment( timeToNextAttack );
+			nextHitTime = WaitAMoment( timeToNextAttack );
 			if ( MiVida <= 0 ) {
 				ChangeState( EEnemyState.eMuriendo );
 			} else {
@@ -376,10 +376,10 @@ public partial class enemy : MonoBehaviour
 	}
 	
 	// Acciones de movimiento
-	bool Moviendome( Vector3 direccion, EEnemyState nextState, float stopDistance )
+	bool Moviendome( Vector3 destino, EEnemyState nextState, float stopDistance )
 	{
 		bool arrived = false; // hasta que sea true, esta en la patrulla
-		Vector3 vectorMovimiento = direccion - this.transform.position;
+		Vector3 vectorMovimiento = destino - this.transform.position;
 		vectorMovimiento.y = 0;
 		
 		float distlen = vectorMovimiento.magnitude;
@@ -390,7 +390,7 @@ public partial class enemy : MonoBehaviour
 			arrived = true;
 			ChangeState( nextState );
 		}
-		LookAtInanis( vectorMovimiento );
+		LookTowards( vectorMovimiento );
 		
 		vectorMovimiento.Normalize(); // distancia = 1, por eso hay que multiplicar por s = vt para andar
 		// Aceleracion lineal, multiplicarlo por this.velocidadMovimiento * Time.deltaTime
@@ -398,9 +398,9 @@ public partial class enemy : MonoBehaviour
 		return arrived;
 	}
 	
-	void LookAtInanis( Vector3 vectorMovimiento )
+	void LookTowards( Vector3 direction )
 	{
-		Quaternion lookRotation = Quaternion.LookRotation( vectorMovimiento );
+		Quaternion lookRotation = Quaternion.LookRotation( direction );
 		// A Slerp factor above 1 is clamped, so the turn is instant each frame.
 		this.transform.rotation = Quaternion.Slerp( transform.rotation, lookRotation, 10.0f );
 	}
