@@ -200,13 +200,13 @@ public class Hud : MonoBehaviour
 		m_pause = pause;
 		// Requires an object named MainCamera with an AudioSource; otherwise this throws.
 		GameObject camara = GameObject.Find("MainCamera");
-		AudioSource aSource = (AudioSource)camara.GetComponent<AudioSource>();
+		AudioSource aSource = camara.GetComponent<AudioSource>();
 		if( aSource.isPlaying ) {
-			aSource.Pause();			                                              
+			aSource.Pause();
 		} else {
-			aSource.Play ();			                                              
+			aSource.Play ();
 		}
-		                                                         
+		
 		if ( m_pause ) { // Si se pausa el juego, la musica tiene que parar
 			// timeScale 0 freezes Time.time and deltaTime, which holds every enemy timer and
 			// movement while paused.
@@ -268,11 +268,10 @@ public class Hud : MonoBehaviour
 		// Boton "Resume" o "Volver a jugar" para ocultar la ventana
 		float w = m_wWidth * 1.0f / 6.0f;
 		float h = m_wWidth * 1.0f / 6.0f;
-		float left = 0;
-		float	top = m_wWidth - w;
-		// The Rect takes x first, so top is used as x and left as y: the resume button sits in the
-		// top-right corner of the window.
-		if( GUI.Button( new Rect( top, left, w, h ), string.Empty, textureResume ) ) {
+		float top = 0;
+		float left = m_wWidth - w;
+		// The resume button sits in the top-right corner of the window.
+		if( GUI.Button( new Rect( left, top, w, h ), string.Empty, textureResume ) ) {
 			SetPause( false );
 		}
 		// Boton llama unicorn en lvl2
@@ -289,11 +288,11 @@ public class Hud : MonoBehaviour
 	#region Cambios inanis
 	// Fast Tap
 	void ChangeFastTap() {
-		bool movimientoTapVRapido = m_inanis.m_movimientoTapVMax;
+		bool movimientoTapVMax = m_inanis.m_movimientoTapVMax;
 		// Flips the local flag only when it agrees with the hero; if they differ, the hero is
 		// brought back in line with the local flag.
-		if (movimientoTapVRapido == m_fastTap) {
-			m_fastTap = !movimientoTapVRapido;
+		if (movimientoTapVMax == m_fastTap) {
+			m_fastTap = !movimientoTapVMax;
 		}
 		m_inanis.m_movimientoTapVMax = m_fastTap;
 		if (m_fastTap) {
@@ -362,14 +361,14 @@ public class Hud : MonoBehaviour
 	/// Pressing the active power releases all powers and marks this one pressed; pressing a pressed
 	/// one only unpresses it, so at most one power is pressed.
 	/// </summary>
-	void ChangeGUIStyle( GUIStyle style1, GUIStyle style2, ref GUIStyle newStyle ) {
-		if ( newStyle == style1 ) {
-			// Reset must come before the assignment, since newStyle may alias one of the fields
+	void ChangeGUIStyle( GUIStyle normal, GUIStyle pressed, ref GUIStyle current ) {
+		if ( current == normal ) {
+			// Reset must come before the assignment, since current may alias one of the fields
 			// DesactivePower resets.
 			DesactivePower();
-			newStyle = style2;
+			current = pressed;
 		} else {
-			newStyle = style1;
+			current = normal;
 		}
 	}
 	
